@@ -49,14 +49,14 @@ namespace ClassLib
             StreamReader objReader = new StreamReader(FileName);
             string sLine = string.Empty;
             string[] arrText;
-            bool hasHTTPError;
+            bool isUseless;
             // The crawler names are also in this list, so a page path containing "spider" is
             // excluded as well.
             string[] arrUselessPages = new string[] { ".jpg", ".gif", ".png", ".bmp", ".js", ".css", "spider", "googlebot", "msnbot" };
             string[] arrReptiles = new string[] { "spider", "googlebot", "msnbot" };
             while (objReader.Peek() != -1)
             {
-                hasHTTPError = false;
+                isUseless = false;
                 sLine = objReader.ReadLine();
                 // Only lines that split on single spaces into exactly 14 fields are kept; header
                 // lines and lines with doubled spaces or embedded spaces are skipped silently, so
@@ -78,22 +78,22 @@ namespace ClassLib
                 drWeblog["UserAgent"] = arrText[10];
                 drWeblog["状态"] = arrText[11];
                 dtWebLog.Rows.Add(drWeblog);
-                // hasHTTPError marks a line to leave out of the cleaned table, not an HTTP
-                // failure. The page field is lowercased, so ".JPG" matches too. Substring matching
-                // means "/a.json" also matches ".js".
+                // isUseless marks a line to leave out of the cleaned table. The page field is
+                // lowercased, so ".JPG" matches too. Substring matching means "/a.json" also
+                // matches ".js".
                 for (int i = 0; i < arrUselessPages.Length; i++)
                 {
                     if (arrText[5].ToLower().IndexOf(arrUselessPages[i]) != -1)
-                        hasHTTPError = true;
+                        isUseless = true;
                 }
                 for (int i = 0; i < arrReptiles.Length; i++)
                 {
                     // Crawler visits are recognised by the lowercased UserAgent field, which must
                     // hold no spaces for the line to reach this point.
                     if (arrText[10].ToLower().IndexOf(arrReptiles[i]) != -1)
-                        hasHTTPError = true;
+                        isUseless = true;
                 }
-                if (!hasHTTPError)
+                if (!isUseless)
                 {
                     // A separate row is built because a DataRow belongs to the table that created
                     // it.
