@@ -97,18 +97,18 @@ namespace ClassLib
                 {
                     // A separate row is built because a DataRow belongs to the table that created
                     // it.
-                    DataRow drWeblog1 = dtWebLogClear.NewRow();
-                    drWeblog1["日期"] = arrText[0];
-                    drWeblog1["时间"] = arrText[1];
-                    drWeblog1["服务器IP"] = arrText[3];
-                    drWeblog1["访问方式"] = arrText[4];
-                    drWeblog1["访问页面"] = arrText[5];
-                    drWeblog1["访问参数"] = arrText[6];
-                    drWeblog1["端口"] = arrText[7];
-                    drWeblog1["客户IP"] = arrText[9];
-                    drWeblog1["UserAgent"] = arrText[10];
-                    drWeblog1["状态"] = arrText[11];
-                    dtWebLogClear.Rows.Add(drWeblog1);
+                    DataRow drWeblogClear = dtWebLogClear.NewRow();
+                    drWeblogClear["日期"] = arrText[0];
+                    drWeblogClear["时间"] = arrText[1];
+                    drWeblogClear["服务器IP"] = arrText[3];
+                    drWeblogClear["访问方式"] = arrText[4];
+                    drWeblogClear["访问页面"] = arrText[5];
+                    drWeblogClear["访问参数"] = arrText[6];
+                    drWeblogClear["端口"] = arrText[7];
+                    drWeblogClear["客户IP"] = arrText[9];
+                    drWeblogClear["UserAgent"] = arrText[10];
+                    drWeblogClear["状态"] = arrText[11];
+                    dtWebLogClear.Rows.Add(drWeblogClear);
                 }
             }
             objReader.Close();
