@@ -121,8 +121,7 @@ namespace ClassLib
         public static void ReadDangerousWordsByThread(object FileName)
         {
             // A null argument throws here.
-            string strFileName = FileName.ToString();
-            ReadDangerousWords(strFileName);
+            ReadDangerousWords(FileName.ToString());
         }
 
         /// <summary>
